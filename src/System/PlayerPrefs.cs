@@ -1,0 +1,6 @@
+namespace System
+{
+    public class PlayerPrefs : ALNOMEX.PlayerPrefs
+    {
+    }
+}
