@@ -104,14 +104,14 @@ public static class Extension {
         FreeStoreRestoreDict(store);
     }
 
-    static readonly InfoStorage EmptyReadonlyStorage = new InfoStorage(null, null, isReadonly: true);
+    static readonly InfoStorage EmptyReadonlyStorage = new InfoStorage(null, null, readOnly: true);
 
     public static void Restore(this IInfo info, System.IO.BinaryReader reader) {
         if(reader == null) {
             info.Restore(EmptyReadonlyStorage);
         } else {
             var restore = AllocStoreRestoreDict();
-            var storage = new InfoStorage(restore, isReadonly: true);
+            var storage = new InfoStorage(restore, readOnly: true);
             restore.Restore(reader);
             info.Restore(storage);
             FreeStoreRestoreDict(restore);

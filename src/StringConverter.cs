@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Mono.Xml;
+using System.Xml;
 using System.Text;
 using UnityEngine;
 

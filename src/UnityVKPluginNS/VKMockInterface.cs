@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
+using PlayerPrefs = UnityEngine.PlayerPrefs;
 
 namespace UnityVKPluginNS
 {

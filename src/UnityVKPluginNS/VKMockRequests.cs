@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Text;
-using UnityVKPluginNS.SimpleJSON;
+using SimpleJSON;
 
 namespace UnityVKPluginNS
 {

@@ -3,9 +3,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityVKPluginNS.Android;
-using UnityVKPluginNS.SimpleJSON;
+using UnityVKPluginNS.Web;
+using SimpleJSON;
 
 namespace UnityVKPluginNS
 {
@@ -30,7 +30,12 @@ namespace UnityVKPluginNS
 			mGameObject = new GameObject( "VKMonoBehaviour" );
 			GameObject.DontDestroyOnLoad( mGameObject );
 			mMonoBehaviour = mGameObject.AddComponent<VKMonoBehaviour>();
-			mPlatform = mGameObject.AddComponent<VKAndroidCommunicator>();
+			if ( Application.platform == RuntimePlatform.Android )
+				mPlatform = mGameObject.AddComponent<VKAndroidCommunicator>();
+			else if ( Application.platform == RuntimePlatform.WebGLPlayer )
+				mPlatform = mGameObject.AddComponent<VKWebCommunicator>();
+			else
+				mPlatform = new VKMockPlatform();
 
 			mPlatform.OnApiError += HandleOnApiError;
 			mPlatform.OnApiResponse += HandleOnApiResponse;

@@ -13,7 +13,7 @@ using System.Text;
 using UnityEngine;
 using UnityVKPluginNS;
 using System.IO;
-using UnityVKPluginNS.SimpleJSON;
+using SimpleJSON;
 
 namespace UnityVKPluginNS.Test
 {

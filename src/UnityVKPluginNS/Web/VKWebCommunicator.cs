@@ -8,7 +8,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityVKPluginNS.SimpleJSON;
+using SimpleJSON;
 
 namespace UnityVKPluginNS.Web
 {

@@ -1,0 +1,7 @@
+namespace ALNOMEX
+{
+    // marker of the classes that log through LogHelperExtenstion
+    public interface ILogHelper
+    {
+    }
+}
