@@ -13,6 +13,9 @@ namespace UnityEngine
 		internal static bool inFrame;
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
 
+		// the coroutines that have not ended (a download in flight keeps its coroutine waiting)
+		public static int runningCoroutines { get { return Coroutine.sRunning.Count; } }
+
 		public static void RunFrame()
 		{
 			Time.frameCount++;

@@ -3,7 +3,7 @@
 // BeginFrame before the frame's OnGUI calls and EndFrame after them.
 //
 // Lines: button "[label]", toggle "[x] label" / "[ ] label", label its text, "TextField: text",
-// "TextArea: text" (further lines of the text indented under it), "Grid: a | >b< | c" (b selected),
+// "TextArea: text" (further lines of the text indented under it, blank ones empty), "Grid: a | >b< | c" (b selected),
 // "[Box: image WxH]"; "(disabled) " before a control drawn while GUI.enabled is false; two spaces of
 // indentation for each open layout group (area, scroll view, vertical, horizontal).
 using System.Collections.Generic;
@@ -86,8 +86,10 @@ namespace UnityEngine
 		internal static void Write(string line)
 		{
 			var indent = new string(' ', sDepth * 2);
-			var head = indent + (GUI.enabled ? string.Empty : "(disabled) ");
-			sLines.Append(head).Append((line ?? string.Empty).TrimEnd('\n', '\r').Replace("\r\n", "\n").Replace("\n", "\n" + indent + "  ")).Append('\n');
+			var parts = (line ?? string.Empty).Replace("\r\n", "\n").TrimEnd('\n', '\r').Split('\n');
+			sLines.Append(indent).Append(GUI.enabled ? string.Empty : "(disabled) ").Append(parts[0]).Append('\n');
+			for (int i = 1; i < parts.Length; i++)
+				sLines.Append(parts[i].Length == 0 ? string.Empty : indent + "  " + parts[i]).Append('\n');
 		}
 
 		// true when a queued click lands on this control; a disabled control takes the click and ignores it
