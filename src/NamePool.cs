@@ -202,6 +202,7 @@ public class NamePool
         for( int i = 0; i < count; i++ )
         {
            string str = reader.ReadString();
+           sringToIntMap[str] = strings.Count;
            strings.Add( str );
         }        
     }
@@ -219,6 +220,7 @@ public class NamePool
            string str = reader.ReadString();
             // To match the writer's behavior, we need to never skip adding the string
             // to our pool since that's what the index in the file could be referring too.
+           sringToIntMap[str] = strings.Count;
            strings.Add( str );
         }
 

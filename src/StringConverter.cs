@@ -140,7 +140,7 @@ public static class StringConverter
 	public static bool IsFloat(string value)
 	{
 		float dummy;
-		return float.TryParse(value, NumberStyles.Integer, Invariant, out dummy);
+		return float.TryParse(value, NumberStyles.Float, Invariant, out dummy);
 	}
 	
 	public static int TryToInt32(string value, int defaultValue)
