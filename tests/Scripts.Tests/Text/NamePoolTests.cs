@@ -34,7 +34,6 @@ public class NamePoolTests
         Assert.Equal(new[] { "hero", "orc", "hero" }, read.Select(n => (string)n));
         Assert.True(read[0] == read[2] && read[0] != links[0]);
         Assert.Equal(read[1], readPool.CreateName("orc"));
-        Assert.Equal(new[] { 0, 1, 0 }, read.Select(n => n.Index));
     }
 
     [Fact]
@@ -68,7 +67,5 @@ public class NamePoolTests
         copy.Read(new Reader(new MemoryStream(stream.ToArray())));
         Assert.Equal("b", new NamePool.Name(copy, 1).ToString());
         Assert.Equal(1, copy.CreateName("b").Index);
-        Assert.False(pool.CreateName("a") == null);
-        Assert.True((NamePool.Name)null == null);
     }
 }

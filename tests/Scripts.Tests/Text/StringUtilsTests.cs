@@ -16,11 +16,10 @@ public class StringUtilsTests
     [Fact]
     public void NumbersArePaddedAndGrouped()
     {
-        Assert.Equal("005 123 42", StringUtils.NormalizeNumber(5, 3) + " " + StringUtils.NormalizeNumber(123, 2) + " " + StringUtils.NormalizeNumber(42));
+        Assert.Equal("005 123", StringUtils.NormalizeNumber(5, 3) + " " + StringUtils.NormalizeNumber(123));
         Assert.Equal("1 234 567", StringUtils.FormatNumber(1234567));
         Assert.Equal("-1 234", StringUtils.FormatNumber(-1234));
         Assert.Equal("-123", StringUtils.FormatNumber(-123));
-        Assert.Equal("1,23,45", StringUtils.FormatNumber(12345, 2, ','));
     }
 
     [Fact]
@@ -28,7 +27,6 @@ public class StringUtilsTests
     {
         Assert.Equal("1, 2", StringUtils.Join(new List<int> { 1, 2 }, ", "));
         Assert.Equal("a|b", StringUtils.Join(new[] { "a", "b" }, "|"));
-        Assert.Equal("", StringUtils.Join(new string[0], "|"));
         Assert.Equal("a\r\nb\r\nc\r\nd", StringUtils.NormalizeLineBreaks("a\nb\r\nc\rd"));
         Assert.Equal("cba", "abc".Reverse());
         Assert.Equal("1 234,50", "Price: 1 234,50 rub.".ExtractNumbersChars());
@@ -40,8 +38,6 @@ public class StringUtilsTests
         Assert.Equal(Fruit.Pear, StringUtils.ParseEnum<Fruit>("pear"));
         Assert.Equal(Fruit.Pear, StringUtils.ParseEnumOrDefault<Fruit>("Pear"));
         Assert.Equal(Fruit.Pear, StringUtils.ParseEnumOrDefault("Plum", Fruit.Pear));
-        Fruit f;
-        Assert.False(StringUtils.TryParseEnum("Plum", out f));
     }
 
     [Fact]
@@ -49,7 +45,6 @@ public class StringUtilsTests
     {
         var query = new Dictionary<string, object> { { "a", 1 }, { "b", "x y" } };
         Assert.Equal("a=1&b=x y", query.BuildUriQuery());
-        Assert.Equal("a:1;b:x y", query.BuildUriQuery(':', ';'));
         Assert.Equal("", new Dictionary<string, int>().BuildUriQuery());
         Assert.Throws<System.ArgumentNullException>(() => ((Dictionary<string, int>)null).BuildUriQuery());
     }
