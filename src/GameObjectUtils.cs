@@ -8,7 +8,6 @@ public static class GameObjectUtils
 	public static void SwitchActive(this GameObject go)
 	{
 		go.SetActive(!go.activeSelf);
-		go.SetActive(!go.activeSelf);
 	}
 	
 	public static string GetHierarchyPath(this GameObject obj)

@@ -116,7 +116,7 @@ public static class Timer
 
         var coroutine = DelayCoroutine(seconds, action);
         component.StartCoroutine(coroutine);
-        return new Control(component, coroutine);
+        return new Control(component, coroutine, seconds, action);
     }
 
     /// <summary>
@@ -134,12 +134,16 @@ public static class Timer
     {
         MonoBehaviour component;
         IEnumerator routine;
+        float seconds;
+        Action action;
         bool stopped;
 
-        public Control(MonoBehaviour component, IEnumerator routine)
+        public Control(MonoBehaviour component, IEnumerator routine, float seconds, Action action)
         {
             this.component = component;
             this.routine = routine;
+            this.seconds = seconds;
+            this.action = action;
         }
 
         public void Stop()
@@ -154,6 +158,7 @@ public static class Timer
         public void Restart()
         {
             Stop();
+            routine = DelayCoroutine(seconds, action);
             component.StartCoroutine(routine);
             stopped = false;
         }
