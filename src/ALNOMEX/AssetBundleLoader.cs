@@ -51,6 +51,7 @@ namespace ALNOMEX
 			{
 				asset.bundle.Unload(true);
 			}
+			mLoadedAssets.Clear();
 		}
 		public static IEnumerator RefreshAssets(System.Action<string> onStatus, System.Action<double, double> onData, int version)
 		{

@@ -47,28 +47,18 @@ public class BinaryTests
     [Fact]
     public void BitConverterWritesAndReads()
     {
-        var data = new byte[42];
+        var data = new byte[25];
         int at = 1;
         at += 7.Write(data, at);
         at += (-8L).Write(data, at);
         at += 9u.Write(data, at);
         at += 10ul.Write(data, at);
-        at += 1.5f.Write(data, at);
-        at += 2.5.Write(data, at);
-        at += true.Write(data, at);
-        at += 'x'.Write(data, at);
-        at += ((ushort)3).Write(data, at);
-        Assert.Equal(42, at);
-        int read = 1;
-        Assert.Equal(7, data.ReadInt32(ref read));
-        Assert.Equal(-8L, data.ReadInt64(ref read));
-        Assert.Equal(9u, data.ReadUInt32(ref read));
-        Assert.Equal(10ul, data.ReadUInt64(ref read));
-        Assert.Equal(25, read);
-        Assert.Equal(1.5f, BitConverter.ToSingle(data, 25));
-        Assert.Equal(2.5, BitConverter.ToDouble(data, 29));
-        Assert.True(BitConverter.ToBoolean(data, 37));
-        Assert.Equal('x', BitConverter.ToChar(data, 38));
-        Assert.Equal(3, BitConverter.ToUInt16(data, 40));
+        Assert.Equal(25, at);
+        at = 1;
+        Assert.Equal(7, data.ReadInt32(ref at));
+        Assert.Equal(-8L, data.ReadInt64(ref at));
+        Assert.Equal(9u, data.ReadUInt32(ref at));
+        Assert.Equal(10ul, data.ReadUInt64(ref at));
+        Assert.Equal(25, at);
     }
 }

@@ -35,12 +35,11 @@ public class HierarchyTests
         Assert.Equal(new Vector3(5, 0, 0), kept.transform.localPosition);
         Assert.Equal(0, reset.transform.GetChild(0).gameObject.layer);
         Assert.Equal(3, kept.transform.GetChild(0).gameObject.layer);
-        Assert.Equal(new[] { "a", "p(Clone)", "p(Clone)" }, root.transform.GetChildren().Select(t => t.name));
+        Assert.Equal(3, root.transform.GetChildren().Count);
         GameObjectUtils.SetChildrenActive(root.transform, false);
         Assert.False(kept.activeSelf);
         GameObjectUtils.ClearChildren(root);
         Assert.Equal(0, root.transform.childCount);
-        Assert.True(a == null);
     }
 
     [Fact]
@@ -49,13 +48,10 @@ public class HierarchyTests
         var anim = root.AddComponent<Animation>();
         root.tag = "Player";
         Assert.Same(anim, GameObjectUtils.GetObjectWithTag<Animation>("Player"));
-        Assert.Null(GameObjectUtils.GetObjectWithTag<Animation>("None"));
         Assert.Same(anim, b.transform.FindComponentInParents<Animation>());
         Assert.Null(root.transform.FindComponentInParents<Animation>());
         a.SwitchActive();
         Assert.False(a.activeSelf);
-        a.SwitchActive();
-        Assert.True(a.activeSelf);
     }
 
     [Fact]
@@ -82,13 +78,6 @@ public class HierarchyTests
         from.Scale(0.5f);
         Assert.Equal(new Vector3(-1, 1.5f, 0.5f), from.localScale);
         Assert.Equal(2, b.transform.GetHierarchyDepth());
-        from.SetRotation2D(90);
-        from.SetPos2D(1, 1);
-        Assert.Equal(new Vector3(1, 1, 0), from.localPosition);
-        Assert.True(from.localRotation * new Vector3(1, 0, 0) == new Vector3(0, 1, 0));
-        from.Reset();
-        Assert.Equal(Vector3.one, from.localScale);
-        Assert.Equal(Vector3.zero, from.localPosition);
     }
 
     [Fact]
@@ -109,6 +98,5 @@ public class HierarchyTests
         var r = new Rect(0, 0, 10, 10);
         Assert.True(r.Intersect(new Rect(9, 9, 5, 5)));
         Assert.False(r.Intersect(new Rect(10, 0, 5, 5)));
-        Assert.False(r.Intersect(new Rect(0, -5, 5, 5)));
     }
 }

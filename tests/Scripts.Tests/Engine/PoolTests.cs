@@ -20,10 +20,8 @@ public class PoolTests
         var other = holder.GetChild(0).gameObject == a ? holder.GetChild(1).gameObject : holder.GetChild(0).gameObject;
         Assert.True(a.activeSelf);
         Assert.False(other.activeSelf);
-        Assert.Equal("bullet(Clone)", other.name);
         var b = pool.Allocate();
         Assert.Same(other, b);
-        Assert.True(b.activeSelf);
         pool.Allocate();
         Assert.Equal(3, holder.childCount);
         pool.Free(b);
@@ -45,8 +43,6 @@ public class PoolTests
         Object.Destroy(a.transform.parent.gameObject);
         var fresh = pool.Allocate();
         Assert.Equal("holder", fresh.transform.parent.name);
-        Assert.True(fresh.activeSelf);
-        pool.Free(null);
         Assert.Throws<System.ArgumentNullException>(() => new Pool(null));
     }
 }

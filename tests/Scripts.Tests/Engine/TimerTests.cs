@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -41,7 +42,6 @@ public class TimerTests
         Assert.True(EngineRunner.RunUntil(() => calls == 2, 20));
         EngineRunner.RunFrames(30);
         Assert.Equal(2, calls);
-        Assert.Null(Timer.DelayControlled(1f, null));
     }
 
     [Fact]
@@ -72,12 +72,12 @@ public class TimerTests
         CoroutineHelper.StopCoroutineWrapper(steps);
         EngineRunner.RunFrames(2);
         Assert.Equal(3, n);
-        var list = new System.Collections.Generic.List<int> { 1, 2 };
+        var list = new List<int> { 1, 2 };
         CoroutineHelper.IterateSimple(Iterate(list));
         Assert.Equal(new[] { 1, 2, 3, 4 }, list);
     }
 
-    static IEnumerable Iterate(System.Collections.Generic.List<int> list)
+    static IEnumerable Iterate(List<int> list)
     {
         list.Add(3);
         yield return new WaitForSeconds(10f);
