@@ -264,7 +264,7 @@ public sealed class InfoStorage : ISerializableInfoStorage
     {
         if (!Contains(name)) return false;
 
-        string fullName = buildNameCheck(name);
+        string fullName = buildNameCheck(name, false);
         string childPrefix = fullName + '.';
         List<string> list = _RemoveChild_keys;
 
