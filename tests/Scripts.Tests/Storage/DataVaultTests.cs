@@ -3,11 +3,17 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class DataVaultTests
+public class DataVaultTests : IDisposable
 {
     public DataVaultTests()
     {
         DataVault.Clear();
+    }
+
+    public void Dispose()
+    {
+        var flat = System.Text.Encoding.ASCII.GetBytes("<vault>!\0</vault>");
+        DataVault.Restore(new BinaryReader(new MemoryStream(flat))); // empty and flat again
     }
 
     static void StoreAndRestore()
