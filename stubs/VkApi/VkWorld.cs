@@ -302,9 +302,10 @@ namespace VkApi
 			PhotoUpload upload;
 			if ( !int.TryParse( serverText, out server ) || !mUploads.TryGetValue( server, out upload ) || upload.saved )
 				return new JsonObject { [ "error" ] = "unknown upload server" };
+			upload.hash = Convert.ToHexStringLower( MD5.HashData( photo ?? new byte[ 0 ] ) );
+			// as VK's upload server does, a form without a photo is taken and answers an empty photo
 			if ( photo == null || photo.Length == 0 )
-				return new JsonObject { [ "error" ] = "no photo file in the form" };
-			upload.hash = Convert.ToHexStringLower( MD5.HashData( photo ) );
+				return new JsonObject { [ "server" ] = server, [ "photo" ] = string.Empty, [ "hash" ] = upload.hash };
 			upload.photo = "[{\"photo\":\"" + upload.hash.Substring( 0, 12 ) + "\",\"size\":" + photo.Length + ",\"server\":" + server + "}]";
 			return new JsonObject { [ "server" ] = server, [ "photo" ] = upload.photo, [ "hash" ] = upload.hash };
 		}
