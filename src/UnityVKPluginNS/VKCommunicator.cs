@@ -5,8 +5,8 @@
  * one JSON string. Both directions use one form: a flat JSON object with VK's own key names and
  * "request_id" tying an answer to its call; an answer is the call's object with the answer's keys
  * added (the native side may drop the call's other keys, but keeps request_id). Values go out as
- * JSON strings (request_id "7"); an answer may give request_id and success as a number/boolean or
- * as a string.
+ * JSON strings (request_id "7"); an answer may give request_id as a number or a string, and success
+ * as true or "true" (anything else is false).
  *   Init                        -> {"app_id": "123", "permissions": ["friends", "wall"]}
  *   Authorize                   -> {"permissions": ["friends", "wall"]}
  *   ForceLogout                 -> (no payload)
