@@ -120,7 +120,8 @@ namespace ALNOMEX
 				type == typeof(int) || type == typeof(uint) ||
 				type == typeof(long) || type == typeof(ulong) ||
 				type == typeof(byte) || type == typeof(sbyte) ||
-				type == typeof(short) || type == typeof(ushort);
+				type == typeof(short) || type == typeof(ushort) ||
+				type == typeof(float) || type == typeof(double);
 		}
 
 		public static T ToObject<T>(string jsonObjectString) where T : new()
