@@ -140,7 +140,7 @@ namespace ALNOMEX
 			{
 				if (!Contains("timeExecTotal")) return 0.0;
 				var value = this["timeExecTotal"];
-				if (value is Double) return (Double)value;
+				if (value is Double || value is Int64) return Convert.ToDouble(value);
 				double dbl;
 				if (value is String && Double.TryParse(value.ToString(), NumberStyles.Float, NumberFormatInfo.InvariantInfo, out dbl))
 					return dbl;
