@@ -87,8 +87,10 @@ namespace SevenZip.Compression.LZMA
 			Array.Copy(properties, mProperties, 5);
 		}
 
+		// decodes outSize bytes (none when outSize is 0, as in the SDK)
 		public void Code(Stream inStream, Stream outStream, long inSize, long outSize, ICodeProgress progress)
 		{
+			if (outSize == 0) return;
 			using (var lzma = new LzmaStream(mProperties, inStream, inSize, outSize))
 			{
 				lzma.CopyTo(outStream);

@@ -47,6 +47,9 @@ public class DigestTests
         var packed = source.CompressLZMA();
         Assert.True(packed.Length < source.Length);
         Assert.Equal(source, packed.DecompressLZMA());
+        var small = Encoding.UTF8.GetBytes("small");
+        Assert.Equal(small, small.CompressLZMA().DecompressLZMA());
+        Assert.Empty(new byte[0].CompressLZMA().DecompressLZMA());
     }
 
     [Fact]
