@@ -92,18 +92,8 @@ public static class Host
 	// the page's answer to a GET of the address (mapped as UNITY_URL_MAP says), redirects not followed
 	public static string Browse(string url)
 	{
-		string map = Environment.GetEnvironmentVariable("UNITY_URL_MAP") ?? string.Empty;
-		foreach (string pair in map.Split(';'))
-		{
-			int eq = pair.IndexOf('=');
-			if (eq > 0 && url.StartsWith(pair.Substring(0, eq)))
-			{
-				url = pair.Substring(eq + 1) + url.Substring(eq);
-				break;
-			}
-		}
 		using (HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
-			return client.GetAsync(url).Result.Content.ReadAsStringAsync().Result.Trim();
+			return client.GetAsync(WWW.MapUrl(url)).Result.Content.ReadAsStringAsync().Result.Trim();
 	}
 
 	private static void Print(string step, bool settled)

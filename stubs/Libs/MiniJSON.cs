@@ -102,25 +102,7 @@ namespace MiniJSON
 		// non-ASCII and control characters become \uXXXX, as MiniJSON writes them
 		private static void WriteString(StringBuilder sb, string s)
 		{
-			sb.Append('"');
-			foreach (char c in s)
-			{
-				switch (c)
-				{
-					case '"': sb.Append("\\\""); break;
-					case '\\': sb.Append("\\\\"); break;
-					case '\b': sb.Append("\\b"); break;
-					case '\f': sb.Append("\\f"); break;
-					case '\n': sb.Append("\\n"); break;
-					case '\r': sb.Append("\\r"); break;
-					case '\t': sb.Append("\\t"); break;
-					default:
-						if (c >= ' ' && c <= '~') sb.Append(c);
-						else sb.Append("\\u").Append(((int)c).ToString("x4"));
-						break;
-				}
-			}
-			sb.Append('"');
+			SimpleJSON.JSONNode.WriteString(sb, s, asciiOnly: true);
 		}
 	}
 }

@@ -45,7 +45,8 @@ namespace SimpleJSON
 			return sb.ToString();
 		}
 
-		internal static void WriteString(StringBuilder sb, string s)
+		// a JSON string; control characters (and, asciiOnly, non-ASCII ones: MiniJSON's form) become \uXXXX
+		internal static void WriteString(StringBuilder sb, string s, bool asciiOnly = false)
 		{
 			sb.Append('"');
 			foreach (char c in s)
@@ -60,7 +61,7 @@ namespace SimpleJSON
 					case '\b': sb.Append("\\b"); break;
 					case '\f': sb.Append("\\f"); break;
 					default:
-						if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
+						if (c < ' ' || (asciiOnly && c > '~')) sb.Append("\\u").Append(((int)c).ToString("x4"));
 						else sb.Append(c);
 						break;
 				}

@@ -75,7 +75,7 @@ namespace UnityEngine
 		public static void ApplicationPause(bool paused)
 		{
 			foreach (var mb in Scripts())
-				if (!mb.mDestroyed && mb.mAwoken && mb.gameObject.activeInHierarchy)
+				if (Woken(mb))
 					mb.CallMessage("OnApplicationPause", paused);
 		}
 
@@ -83,7 +83,7 @@ namespace UnityEngine
 		public static void ApplicationQuit()
 		{
 			foreach (var mb in Scripts())
-				if (!mb.mDestroyed && mb.mAwoken && mb.gameObject.activeInHierarchy)
+				if (Woken(mb))
 					mb.CallMessage("OnApplicationQuit");
 		}
 
@@ -124,9 +124,15 @@ namespace UnityEngine
 			return result;
 		}
 
+		// awake, not destroyed, on an active object
+		private static bool Woken(MonoBehaviour mb)
+		{
+			return !mb.mDestroyed && mb.mAwoken && mb.gameObject.activeInHierarchy;
+		}
+
 		private static bool Runs(MonoBehaviour mb)
 		{
-			return !mb.mDestroyed && mb.mAwoken && mb.enabled && mb.gameObject.activeInHierarchy;
+			return Woken(mb) && mb.enabled;
 		}
 
 		private static void EnsureStarted(MonoBehaviour mb)

@@ -37,7 +37,8 @@ namespace UnityEngine
 			return new WWW(url);
 		}
 
-		private static string MapUrl(string url)
+		// the address UNITY_URL_MAP points url at (the stand-in's own, not Unity's: a host's browser reads it too)
+		public static string MapUrl(string url)
 		{
 			var map = Environment.GetEnvironmentVariable("UNITY_URL_MAP");
 			if (string.IsNullOrEmpty(map) || url == null) return url;
