@@ -39,8 +39,9 @@ public static class Extension {
 
     public static void Store(this System.Collections.Generic.IDictionary<string, string> info, System.IO.BinaryWriter writer) {
         writer.WriteFence(dictionaryCountFence);
-        writer.Write7BitEncodedInt(info.Count);
-        if(info.Count == 0) {
+        int count = System.Linq.Enumerable.Count(info, item => item.Value != null);
+        writer.Write7BitEncodedInt(count);
+        if(count == 0) {
             return;
         }
         writer.WriteFence(beginDictionaryFence);

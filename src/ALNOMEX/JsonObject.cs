@@ -6,10 +6,6 @@ using System.Reflection;
 using MiniJSON;
 using Extensions;
 
-#if AQUALOG
-using Aqua.Logging;
-#endif
-
 namespace ALNOMEX
 {
 	public static class JsonExtension

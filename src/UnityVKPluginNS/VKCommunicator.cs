@@ -2,11 +2,12 @@
  * The bridge to a native side (the Android plug-in, the hosting web page). Each IVKPlatform call
  * goes out as one JSON string through the matching CallNative…; the native side answers through the
  * engine's SendMessage to this object's private Native_On… methods, one for each event, also with
- * one JSON string. Both directions use one form: a flat JSON object with VK's own key names and
+ * one JSON string. Both directions use one form: a JSON object with VK's own key names and
  * "request_id" tying an answer to its call; an answer is the call's object with the answer's keys
- * added (the native side may drop the call's other keys, but keeps request_id). Values go out as
- * JSON strings (request_id "7"); an answer may give request_id as a number or a string, and success
- * as true or "true" (anything else is false).
+ * added (the native side may drop the call's other keys, but keeps request_id). Scalar values go out
+ * as JSON strings (request_id "7"); the permissions go as an array of strings and a request's
+ * parameters as a nested "params" object of strings, as below. An answer may give request_id as a
+ * number or a string, and success as true or "true" (anything else is false).
  *   Init                        -> {"app_id": "123", "permissions": ["friends", "wall"]}
  *   Authorize                   -> {"permissions": ["friends", "wall"]}
  *   ForceLogout                 -> (no payload)

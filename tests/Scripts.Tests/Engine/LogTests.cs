@@ -12,7 +12,8 @@ public class LogTests
 {
     public LogTests() { EngineRunner.Reset(); }
 
-    // format forms, LogHelperExtenstion, LogContext.Dispose: no-ops in the scripts' build (no AQUALOG)
+    class Helper : ILogHelper { }
+
     [Fact]
     public void MessagesReachTheAndroidLogAndGetLog()
     {
@@ -20,19 +21,22 @@ public class LogTests
         var tag = id == 1 ? "" : " #" + id;
         Log.Write("Warning", "a{0}", 1);
         Log.Write("Other", "b");
-        Log.Trace("t");
-        Log.Error("e 2");
-        Log.Warning("w");
+        Log.Trace("t{0}", 1);
+        Log.Error("e {0}", 2);
+        Log.Warning("w{0}", "!");
         Log.WarningIfFail(() => true, "never");
-        Log.WarningIfFail(() => false, "f 3");
-        var ctx = Log.Enter("Error");
-        ctx.Append("in");
-        Log.Leave(ctx);
+        Log.WarningIfFail(() => false, "f {0}", 3);
+        using (var ctx = Log.Enter("Error"))
+            ctx.Append("in");
+        new Helper().trace("h{0}", "t");
+        new Helper().error("h{0}", "e");
 
-        Assert.Equal(new[] { "LogWarning", "LogInfo", "LogInfo", "LogError", "LogWarning", "LogWarning", "LogError" }, AndroidJavaClass.calls.Select(c => c.method));
-        Assert.Equal(new[] { "[Warning]" + tag + ":  a1", "[Other]" + tag + ":  b", "t", "e 2", "w", "f 3", "[Error]" + tag + ":  in" },
+        Assert.Equal(new[] { "LogWarning", "LogInfo", "LogInfo", "LogError", "LogWarning", "LogWarning", "LogError", "LogInfo", "LogError" },
+            AndroidJavaClass.calls.Select(c => c.method));
+        Assert.Equal(new[] { "[Warning]" + tag + ":  a1", "[Other]" + tag + ":  b", "t1", "e 2", "w!", "f 3", "[Error]" + tag + ":  in",
+                "[Helper]" + tag + ":  ht", "Helper: he" },
             AndroidJavaClass.calls.Select(c => (string)c.args[1]));
-        Assert.EndsWith("w\nf 3\n[Error]" + tag + ":  in\n", Log.GetLog().Replace("\r", ""));
+        Assert.EndsWith("w!\nf 3\n[Error]" + tag + ":  in\n[Helper]" + tag + ":  ht\nHelper: he\n", Log.GetLog().Replace("\r", ""));
     }
 
     [Fact]

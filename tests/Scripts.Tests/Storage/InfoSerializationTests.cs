@@ -99,7 +99,7 @@ public class InfoSerializationTests
     {
         var stream = new MemoryStream();
         var writer = new BinaryWriter(stream);
-        new Dictionary<string, string> { { "a", "1" }, { "b", "2" } }.Store(writer);
+        new Dictionary<string, string> { { "a", "1" }, { "skipped", null }, { "b", "2" } }.Store(writer);
         new Dictionary<string, string>().Store(writer);
         foreach (var n in new[] { 127, 128, -1 })
             Extension.Write7BitEncodedInt(writer, n);
