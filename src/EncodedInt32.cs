@@ -24,6 +24,9 @@ public struct EncodedInt32 {
     }
 
     public static implicit operator int(EncodedInt32 ei) {
+        if(ei.encodedValue == 0 && ei.controlValue == 0) {
+            return 0;
+        }
         var val = ~(ei.encodedValue ^ ENCODE_KEY);
         if(val != (ei.controlValue ^ CONTROL_KEY)) {
             Cheater();
@@ -32,7 +35,7 @@ public struct EncodedInt32 {
     }
 
     public override string ToString() {
-        return (~(this.encodedValue ^ ENCODE_KEY)).ToString();
+        return (this.encodedValue == 0 && this.controlValue == 0 ? 0 : ~(this.encodedValue ^ ENCODE_KEY)).ToString();
     }
 
     private static void Cheater() {

@@ -329,7 +329,10 @@ public sealed class InfoStorage : ISerializableInfoStorage
 
         foreach (KeyValuePair<string, string> pair in _data)
         {
-            string[] levels = pair.Key.Split();
+            // a child's own key only marks it; its node comes from the keys under it
+            string childPrefix = pair.Key + '.';
+            if (System.Linq.Enumerable.Any(_data.Keys, key => key.StartsWith(childPrefix, StringComparison.Ordinal))) continue;
+            string[] levels = pair.Key.Split('.');
             IInfoStorage currentStorage = toRet;
             for (int i = 0, imax = levels.Length - 1; i != imax; ++i)
             {

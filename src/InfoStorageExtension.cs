@@ -58,7 +58,7 @@ public static class InfoStorageExtension
         if (value == 0L)
             return;
 
-        storage.SetValue(name, (float)value);
+        storage.SetValue(name, value.ToString(StringConverter.Invariant));
     }
 
     public static void SetNotDefaultValue(this IInfoStorage storage, string name, Guid value)

@@ -88,10 +88,9 @@ public static class JsonUtils
             if(format)
                 sb.Append("\n\t");
             if(quoteValues)
-                sb.Append('\"');
-            sb.Append(str);
-            if(quoteValues)
-                sb.Append('\"');
+                sb.Append(new JSONData(str).ToString());
+            else
+                sb.Append(str);
         }
         if(format)
             sb.Append('\n');

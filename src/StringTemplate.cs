@@ -180,7 +180,10 @@ public class StringTemplate
 					{
 						sb.Append(chr);
 						if (chr == '{')
-							state = FSMState.String; // {{ is supported for { symbol	
+						{
+							state = FSMState.String; // {{ is supported for { symbol
+							sb.Length = full.Length = 0;
+						}	
 					}
 					break;
 				}

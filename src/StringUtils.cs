@@ -105,7 +105,7 @@ public static class StringUtils
         
         public static bool TryParseEnum<T>(string value, out T enumValue)
         {
-            if(System.Enum.IsDefined(typeof(T), value))
+            if(System.Array.Exists(System.Enum.GetNames(typeof(T)), name => string.Equals(name, value, System.StringComparison.OrdinalIgnoreCase)))
             {
                 enumValue = (T)System.Enum.Parse(typeof(T), value, true);
                 return true;

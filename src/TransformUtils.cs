@@ -12,7 +12,7 @@ public static class TransformUtils
 	{
 		var min = ConvertPoint(b.min, fromTrans, toTrans);
 		var max = ConvertPoint(b.max, fromTrans, toTrans);	
-		b.SetMinMax(min, max);
+		b.SetMinMax(Vector3.Min(min, max), Vector3.Max(min, max));
 		return b;
 	}
 	
@@ -20,7 +20,7 @@ public static class TransformUtils
 	{
 		var min = toTrans.InverseTransformPoint(b.min);
 		var max = toTrans.InverseTransformPoint(b.max);
-		b.SetMinMax(min, max);
+		b.SetMinMax(Vector3.Min(min, max), Vector3.Max(min, max));
 		return b;
 	}
 

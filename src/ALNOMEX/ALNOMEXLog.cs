@@ -244,24 +244,30 @@ namespace ALNOMEX
             {
                 if (log == null)
                     return;
-                if (mStringsLog.Count == MaxStrings)
+                lock (mStringsLog)
                 {
-                    mStringsLog.Dequeue ();
+                    if (mStringsLog.Count == MaxStrings)
+                    {
+                        mStringsLog.Dequeue ();
+                    }
+                    mStringsLog.Enqueue (log);
                 }
-                mStringsLog.Enqueue (log);
             }
 
             public static void BuildStrings (StringBuilder bld, bool reverse = false)
             {
-                if (reverse == false)
+                lock (mStringsLog)
                 {
-                    mStringsLog.ForEach (x => x (bld));
-                }
-                else
-                {
-                    var list = new List<Action<StringBuilder>>(mStringsLog);
-                    list.Reverse ();
-                    list.ForEach (x => x (bld));
+                    if (reverse == false)
+                    {
+                        mStringsLog.ForEach (x => x (bld));
+                    }
+                    else
+                    {
+                        var list = new List<Action<StringBuilder>>(mStringsLog);
+                        list.Reverse ();
+                        list.ForEach (x => x (bld));
+                    }
                 }
             }
 

@@ -66,15 +66,18 @@ namespace ALNOMEX
 			if (descriptor.isDone == false)
 			{
 				Log.Trace("[AssetBundleLoader] TIMEOUT: cannot load {0}, error={1}", assetsUrl, descriptor.error);
+				descriptor.Dispose();
 				yield break;
 			}
 			if (descriptor.error.IsNullOrEmpty() == false)
 			{
 				Log.Trace("File not found: {0}", assetsUrl);
+				descriptor.Dispose();
 				yield break;
 			}
 			Log.Trace("[AssetBundleLoader] descriptor.text={0}", descriptor.text);
 			var assetsToProcess = AssetBundleDescriptor.LoadFromJson(descriptor.text);
+			descriptor.Dispose();
 			var totalSize = assetsToProcess.Sum(x => x.size);
 			long processedBytes = 0;
 			Log.Trace("[AssetBundleLoader] assetsToProcess.Count={0}", assetsToProcess.Count);
@@ -88,7 +91,8 @@ namespace ALNOMEX
 				yield return asset;
 				processedBytes += assetDescriptor.size;
 				onData.Fire(totalSize, processedBytes);
-				mLoadedAssets.Add(new LoadedAsset(assetDescriptor, asset.assetBundle));
+				if (asset.assetBundle != null) mLoadedAssets.Add(new LoadedAsset(assetDescriptor, asset.assetBundle));
+				asset.Dispose();
 			}
 		}
 
@@ -105,10 +109,10 @@ namespace ALNOMEX
 			var asset = mLoadedAssets.Find(x => x.name == lowerName);
 			if (asset != null && asset.Contains(lowerName)) return (T)asset.Load(lowerName, typeof(T));
 
-			var assbObj = ABManagerInline.GetAsset(name);
-			if (assbObj != null) return (T)assbObj;
+			var assbObj = ABManagerInline.GetAsset(name) as T;
+			if (assbObj != null) return assbObj;
 
-			var bundlelessObj = (T)Resources.Load(name);
+			var bundlelessObj = Resources.Load(name) as T;
 			if (bundlelessObj != null) return bundlelessObj;
 
 			return null;

@@ -132,8 +132,7 @@ namespace ALNOMEX
 	{
 		Transform 	mHolderTransform;
 		/// <summary>
-		/// Derived from the vertices and rebuilt by Init, the vertex-taking RuntimeInit overloads
-		/// and CopyFrom.
+		/// Derived from the vertices and rebuilt by Init, RuntimeInit and CopyFrom.
 		/// </summary>
 		Rect 		mLocalBounds;	// Not necessary to save
 
@@ -229,6 +228,7 @@ namespace ALNOMEX
 			{
 				mHullVertices[i] = vertices[i];
 			}
+			mReindexer = null;
 			UpdateLocalBounds();
 		}
 		
@@ -238,12 +238,15 @@ namespace ALNOMEX
 			mHullVertices = new Vector2[count];
 
 			Array.Copy(vertices, mHullVertices, count);
+			mReindexer = null;
 			UpdateLocalBounds();
 		}
 
 		public void RuntimeInit(Transform holderTransform)
 		{
 			mHolderTransform = holderTransform;
+			if (mHullVertices != null && mHullVertices.Length > 0)
+				UpdateLocalBounds();
 		}
 
 		
@@ -255,6 +258,7 @@ namespace ALNOMEX
 			{
 				mHullVertices[i] = vertices[i];
 			}
+			mReindexer = null;
 			UpdateLocalBounds();
 		}
 		
@@ -265,6 +269,7 @@ namespace ALNOMEX
 			mHullVertices = new Vector2[count];
 			
 			Array.Copy(vertices, mHullVertices, count);
+			mReindexer = null;
 			UpdateLocalBounds();
 		}
 		
@@ -303,8 +308,8 @@ namespace ALNOMEX
 		}
 
 		/// <summary>
-		/// Rebuilds only when the index list is empty or an index lies past the end of the vertex
-		/// array, as happens after the vertices are replaced by a shorter array.
+		/// Rebuilds only when the index list is empty, as it is after the vertices are set, or an
+		/// index lies past the end of the vertex array.
 		/// </summary>
 		void UpdateReindexer()
 		{

@@ -90,7 +90,7 @@ namespace ALNOMEX
 						var vmp = vm as PropertyInfo;
 						if (vmp != null)
 						{
-							if (!vmp.IsSpecialName && vmp.CanRead)
+							if (!vmp.IsSpecialName && vmp.CanRead && vmp.GetIndexParameters().Length == 0)
 							{
 								var val = vmp.GetValue(o, null);
 								values[vmp.Name] = recursive && !IsScalarObject(val) ? FromObjectInternal(val, true) : val;
@@ -117,13 +117,14 @@ namespace ALNOMEX
 				type == typeof(long) || type == typeof(ulong) ||
 				type == typeof(byte) || type == typeof(sbyte) ||
 				type == typeof(short) || type == typeof(ushort) ||
-				type == typeof(float) || type == typeof(double);
+				type == typeof(float) || type == typeof(double) ||
+				type == typeof(decimal) || type.IsEnum || type == typeof(DateTime);
 		}
 
 		public static T ToObject<T>(string jsonObjectString) where T : new()
 		{
 			var data = MiniJSON.Json.Deserialize(jsonObjectString);
-			var dict = (IDictionary)data;
+			var dict = data as IDictionary;
 			if (data == null && jsonObjectString != "null") Log.Error("[JsonObject] Invalid json object string '{0}'", jsonObjectString);
 			if (dict != null) return ToObject<T>(dict);
 			return default(T);
@@ -139,7 +140,7 @@ namespace ALNOMEX
 				return Convert.ChangeType(from, toType);
 			}
 
-			if (toType.IsArray && fromType.GetGenericTypeDefinition() == typeof(List<>).GetGenericTypeDefinition())
+			if (toType.IsArray && fromType.IsGenericType && fromType.GetGenericTypeDefinition() == typeof(List<>).GetGenericTypeDefinition())
 			{
 				var arr = from as IList;
 				var elementType = toType.GetElementType();

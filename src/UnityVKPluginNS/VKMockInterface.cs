@@ -170,6 +170,8 @@ namespace UnityVKPluginNS
 					at = at.Replace( "access_token=", string.Empty );
 					// parse user id
 					string uid = mUserID.Remove( 0, mUserID.IndexOf( "user_id=" ) );
+					if ( uid.Contains( "&email=" ) )
+						uid = uid.Remove( uid.IndexOf( "&email=" ) );
 					uid = uid.Replace( "user_id=", string.Empty );
 
 					mToken = at;
@@ -195,6 +197,7 @@ namespace UnityVKPluginNS
 						PlayerPrefs.DeleteKey( KEY_USER_ID );
 						PlayerPrefs.DeleteKey( KEY_SAVED_TIME );
 					}
+					mToken = mUserID = string.Empty;
 					CallComplete();
 				}
 

@@ -38,7 +38,7 @@ namespace UnityVKPluginNS
 				{
 					sbParams.Append( e.Key );
 					sbParams.Append( '=' );
-					sbParams.Append( e.Value );
+					sbParams.Append( Uri.EscapeDataString( e.Value ) );
 					sbParams.Append( '&' );
 				}
 			}
@@ -54,6 +54,7 @@ namespace UnityVKPluginNS
 			WWW www = new WWW( url );
 			yield return www;
 
+			VKResponse apiResponse = null;
 			try
 			{
 				if ( !string.IsNullOrEmpty( www.error ) )
@@ -63,8 +64,7 @@ namespace UnityVKPluginNS
 				JSONNode jsonResponse = VKJson.GetValueOrNull( response, "response" );
 				if ( jsonResponse != null )
 				{
-					VKResponse apiResponse = new VKResponse( null, jsonResponse );
-					OnApiResponse( requestID, apiResponse );
+					apiResponse = new VKResponse( null, jsonResponse );
 				}
 				else
 				{
@@ -85,6 +85,9 @@ namespace UnityVKPluginNS
 				VKError apiError = new VKError( 0, null, null, e.Message );
 				OnApiError( requestID, apiError );
 			}
+			www.Dispose();
+			if ( apiResponse != null )
+				OnApiResponse( requestID, apiResponse );
 		}
 	}
 }

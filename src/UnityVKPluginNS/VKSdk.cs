@@ -250,13 +250,13 @@ namespace UnityVKPluginNS
 			TCallback result = null;
 			object tempCollback;
 
+			RemoveRequest( requestID );
 			if ( mCallbacks.TryGetValue( requestID, out tempCollback ) )
 			{
 				result = tempCollback as TCallback;
 				if ( result == null )
 					Debug.LogWarning( "[VKSdk] wrong type of callback: " + requestID );
 				mCallbacks.Remove( requestID );
-				RemoveRequest( requestID );
 			}
 			else
 				Debug.LogWarning( "[VKSdk] request not found: " + requestID );

@@ -191,13 +191,14 @@ namespace UnityVKPluginNS
 				JSONNode node = response.json[ 0 ];
 				mPhotoID = GetStrValueOrThrowException( node, KEY_ID );
 				mOwnerID = GetStrValueOrThrowException( node, KEY_OWNER_ID );
-				ToCompleteState( false );
 			}
 			catch ( Exception e )
 			{
 				Debug.LogException( e );
 				ToCompleteState( true );
+				return;
 			}
+			ToCompleteState( false );
 		}
 
 		private void ToCompleteState( bool error )

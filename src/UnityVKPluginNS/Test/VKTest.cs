@@ -83,6 +83,14 @@ namespace UnityVKPluginNS.Test
             VKSdk.instance.OnAuthComplete 		+= OnAuthComplete;
 		}
 
+		private void OnDestroy()
+		{
+			VKSdk.instance.OnTokenHasExpired	-= OnTokenHasExpired;
+			VKSdk.instance.OnReceivedNewToken	-= OnReceivedNewToken;
+			VKSdk.instance.OnInitComplete 		-= OnInitComplete;
+			VKSdk.instance.OnAuthComplete 		-= OnAuthComplete;
+		}
+
 		private void OnApplicationPause(bool paused)
 		{
 			AddMessage("OnAppliationPause: " + paused);
@@ -413,10 +421,12 @@ namespace UnityVKPluginNS.Test
 			if(mGetInviteList)
 			{
 				FillFriendsIDs(ref mInviteFriendsIDs, friends);
+				mSelectedInviteFriendsIndex = 0;
 			}
 			else
 			{
 				FillFriendsIDs(ref mAppFriendsIDs, friends);
+				mSelectedAppFriendIndex = 0;
 			}
 		}
 

@@ -85,8 +85,9 @@ public class AssetBundleLoaderTests
     {
         Application.platform = RuntimePlatform.Android;
         Bundle("tuna.bundle", "tuna.txt", "tuna text"u8.ToArray());
-        Json("[{'name':'tuna','url':'tuna.bundle','size':5}]");
+        Json("[{'name':'gone','url':'gone.bundle','size':1},{'name':'tuna','url':'tuna.bundle','size':5}]");
         Refresh();
+        Assert.False(AssetBundleLoader.ContainsAsset("gone"));
         Assert.True(AssetBundleLoader.ContainsAsset("tuna"));
         AssetBundleLoader.UnloadAll();
         Assert.False(AssetBundleLoader.ContainsAsset("tuna"));

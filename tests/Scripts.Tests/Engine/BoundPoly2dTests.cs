@@ -1,3 +1,4 @@
+using System.Reflection;
 using ALNOMEX;
 using UnityEngine;
 using Xunit;
@@ -28,6 +29,25 @@ public class BoundPoly2dTests
         Assert.False(set.IsPointInside(new Vector2(13, 1)));
         Assert.False(new BoundPoly2dSet().IsPointInside(new Vector2(11, 1)));
         Assert.Equal(3f, set.ZOrder);
+    }
+
+    [Fact]
+    public void VerticesSetAgainOrLoadedAreTestedAnew()
+    {
+        var holder = new GameObject("h").transform;
+        var square = Square();
+        square.RuntimeInit(holder);
+        Assert.True(square.IsPointInside(new Vector2(1, 1)));
+        square.Init(new[] { new Vector2(4, 0), new Vector2(6, 0), new Vector2(6, 2), new Vector2(4, 2), new Vector2(4, 0), new Vector2(4, 0) });
+        Assert.True(square.IsPointInside(new Vector2(5.5f, 1.5f)));
+
+        // as the engine loads a saved polygon: only its serialized fields are set
+        var loaded = new BoundPoly2d();
+        typeof(BoundPoly2d).GetField("mHullVertices", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loaded, Square().Vertices);
+        var set = new BoundPoly2dSet();
+        set.AddBoundPoly(loaded);
+        set.RuntimeInit(holder);
+        Assert.True(set.IsPointInside(new Vector2(1, 1)));
     }
 
     [Fact]

@@ -68,6 +68,10 @@ public class HierarchyTests
         Assert.Equal(new Vector3(0.5f, -1, 0), both.center);
         Assert.Equal(Vector3.one, both.size);
         Assert.Equal(new Vector3(0, -1, 0), TransformUtils.ConvertBounds(box, to).center);
+        var mirror = new GameObject("mirror").transform;
+        mirror.localScale = new Vector3(-1, 1, 1);
+        Assert.Equal(new Vector3(2, 2, 2), TransformUtils.ConvertBounds(box, from, mirror).size);
+        Assert.Equal(new Vector3(2, 2, 2), TransformUtils.ConvertBounds(box, mirror).size);
         from.parent = to;
         from.SetGlobalPosX(4);
         from.SetGlobalPosY(0);

@@ -8,6 +8,7 @@ public class JsonObjectTests
 {
     public class Item { public string name; public int count; public float price; public int[] ids; public string[] tags; public bool[] flags; public string Title { get; set; } }
     public class Outer { public Item item = new Item { price = 0.5f }; public List<int> list = new List<int> { 1, 2 }; }
+    public class Stamp { public CommandStatus status = CommandStatus.Fatal; public DateTime at = new DateTime(2020, 1, 2); public decimal sum = 1.5m; }
 
     [Fact]
     public void ObjectGoesToFormattedJsonAndBack()
@@ -63,6 +64,9 @@ public class JsonObjectTests
         Assert.IsType<Item>(JsonObject.FromObject(new Outer())["item"]);
         Assert.Null(JsonObject.FromObject(null));
         Assert.Throws<InvalidOperationException>(() => JsonObject.FromObject(new[] { 1 }, true));
+        var stamp = JsonObject.FromObject(new Stamp(), true);
+        Assert.Equal(new object[] { CommandStatus.Fatal, new DateTime(2020, 1, 2), 1.5m }, new[] { stamp["status"], stamp["at"], stamp["sum"] });
+        Assert.Equal(2, JsonObject.FromObject(new List<int> { 1, 2 }).GetInt("Count"));
     }
 
     [Fact]

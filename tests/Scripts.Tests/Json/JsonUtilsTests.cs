@@ -42,6 +42,7 @@ public class JsonUtilsTests
     {
         Assert.Equal("[1, 2]", JsonUtils.MakeJsonArray(new[] { 1, 2 }));
         Assert.Equal("[\"a\", \"b\"]", JsonUtils.MakeJsonArray(new[] { "a", "b" }, true));
+        Assert.Equal("[\"a\\\"b\\\\\"]", JsonUtils.MakeJsonArray(new[] { "a\"b\\" }, true));
         Assert.Equal("[\n\t{}, \n\t[]\n]", JsonUtils.MakeJsonArray(new[] { "{}", "[]" }, false, true));
         Assert.Equal("[\"a\",\"b\\\"\"]", JsonUtils.ToJson(new[] { "a", "b\"" }).ToString());
     }

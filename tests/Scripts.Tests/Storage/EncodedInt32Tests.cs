@@ -25,6 +25,8 @@ public class EncodedInt32Tests : System.IDisposable
 
         Assert.Equal(1234, (int)DataVault.GetEncodedInt32("coins"));
         Assert.Equal(0, (int)DataVault.GetEncodedInt32("missing"));
+        Assert.Equal(0, (int)default(EncodedInt32));
+        Assert.Equal("0", default(EncodedInt32).ToString());
         Assert.False(EncodedInt32.IsCheater);
     }
 

@@ -91,6 +91,8 @@ public class InfoSerializationTests
         storage.SetNotDefaultValue("b", true);
         Assert.Equal(5, storage.GetInt32("i"));
         Assert.Equal(2f, storage.GetFloat("l"));
+        storage.SetNotDefaultValue("big", 16777217L);
+        Assert.Equal("16777217", storage.GetString("big"));
         Assert.True(storage.GetBoolean("b"));
     }
 

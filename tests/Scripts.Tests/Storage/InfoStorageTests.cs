@@ -22,6 +22,7 @@ public class InfoStorageTests
         Assert.Null(root.GetChild("none"));
         Assert.Equal(new[] { "bag", "bag.gold", "level" }, hero.GetKeys().OrderBy(k => k));
         Assert.Equal(4, root.CreateChild("hero").GetInt32("level"));
+        Assert.Equal(9, root.ToInfoNode().GetChild("hero").GetChild("bag").GetInt32("gold"));
 
         Assert.True(root.RemoveChild("hero"));
         Assert.False(root.RemoveChild("hero"));

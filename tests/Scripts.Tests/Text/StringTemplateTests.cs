@@ -11,6 +11,7 @@ public class StringTemplateTests
         StringTemplate t = "Hi, {name}! {n:D3} {@n:apple, apples} left{~gone}.";
         Assert.Equal("Hi, Bob! 005 apples left.", t.ToString(new { name = "Bob", n = 5, gone = 1 }));
         Assert.Null((StringTemplate)"");
+        Assert.Equal("{{ Bob", new StringTemplate("{{ {name}").ToString(new { name = "Bob" }));
     }
 
     [Fact]

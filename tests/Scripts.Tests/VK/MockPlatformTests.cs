@@ -89,7 +89,9 @@ public class MockPlatformTests
 
         sdk.Authorize(new[] { "friends" });
         Login(VkApiServer.Authorize());
-        Assert.Contains("Unknown method", Call("users.nothing").error.errorMessage);
+        var unknown = Call("users.nothing", new Dictionary<string, string> { { "text", "a b&c=d" } }).error.errorMessage;
+        Assert.Contains("Unknown method", unknown);
+        Assert.Contains("{\"key\":\"text\",\"value\":\"a b&c=d\"}", unknown);
 
         sdk.Authorize(new[] { "friends" });
         Login("access_token=bad&user_id=101");
