@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static VKTestScreenTests;
 
-// H2: VKMockInterface, the login screen on this machine, reached through VKTest's login as the host does.
+// VKMockInterface, the login screen on this machine, reached through VKTest's login as the host does.
 public class VKMockInterfaceScreenTests
 {
 	public VKMockInterfaceScreenTests()

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// H1: the VKTest screen, driven by the host's steps (examples/Host) against stubs/VkApi.
+// The VKTest screen, driven by the host's steps (examples/Host) against stubs/VkApi.
 public class VKTestScreenTests
 {
 	public VKTestScreenTests()

@@ -6,7 +6,7 @@ using UnityVKPluginNS;
 using UnityVKPluginNS.Android;
 using Xunit;
 
-// V2: VKSdk on Android picks VKAndroidCommunicator; calls go to the Java class, replies come by SendMessage.
+// VKSdk on Android picks VKAndroidCommunicator; calls go to the Java class, replies come by SendMessage.
 public class AndroidTests
 {
     const string Java = "com.gallator.vk.unity.VKUnityCommunicator";

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityVKPluginNS;
 using Xunit;
 
-// V1: VKSdk on this machine picks VKMockPlatform, which talks HTTP to stubs/VkApi through UNITY_URL_MAP.
+// VKSdk on this machine picks VKMockPlatform, which talks HTTP to stubs/VkApi through UNITY_URL_MAP.
 public class MockPlatformTests
 {
     public MockPlatformTests()

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityVKPluginNS;
 using Xunit;
 
-// V5: the texts the game logs for replies (VKUtils.GenerateResponseMessage, VKShareDialogResult).
+// The texts the game logs for replies (VKUtils.GenerateResponseMessage, VKShareDialogResult).
 public class VKTextsTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityVKPluginNS;
 using Xunit;
 
-// V4: VKWallPhotoSaver through VKSdk.instance on this machine, against stubs/VkApi.
+// VKWallPhotoSaver through VKSdk.instance on this machine, against stubs/VkApi.
 public class WallPhotoSaverTests
 {
     public WallPhotoSaverTests()

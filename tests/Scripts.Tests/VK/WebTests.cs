@@ -6,7 +6,7 @@ using UnityVKPluginNS;
 using UnityVKPluginNS.Web;
 using Xunit;
 
-// V3: VKSdk in a web page picks VKWebCommunicator; calls go out by ExternalCall, replies come by SendMessage.
+// VKSdk in a web page picks VKWebCommunicator; calls go out by ExternalCall, replies come by SendMessage.
 public class WebTests
 {
     public WebTests()
