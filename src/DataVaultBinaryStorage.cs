@@ -14,11 +14,11 @@ public static class DataVaultBinaryStorage {
 
     public static void LoadPrepared(System.IO.BinaryReader reader) {
         reader.ReadFence(VaultFencePrepared);
-        long storageLength = reader.ReadInt64();
+        long dataBegin = reader.ReadInt64();
         reader.ReadFence(VaultFencePrepared);
 
         var lastPos = reader.BaseStream.Position;
-        reader.BaseStream.Position = storageLength;
+        reader.BaseStream.Position = dataBegin;
         DataVault.Restore(reader);
         reader.BaseStream.Position = lastPos;
     }
@@ -51,8 +51,8 @@ public static class DataVaultBinaryStorage {
 
     public static void Load(System.IO.BinaryReader reader) {
         reader.ReadFence(VaultFenceStorage);
-        long storageLength = reader.ReadInt64();
-        reader.BaseStream.Position = storageLength;
+        long dataEnd = reader.ReadInt64();
+        reader.BaseStream.Position = dataEnd;
         reader.ReadFence(VaultFenceStorage);
     }
 }

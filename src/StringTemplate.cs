@@ -138,7 +138,7 @@ public class StringTemplate
         int count = template.Length;
         int start = 0;
 		bool isAt = false;
-		bool isTiled = false;
+		bool isTilde = false;
         
         for (int index = 0; index != count; ++index)
         {
@@ -158,10 +158,10 @@ public class StringTemplate
                 {
                     state = FSMState.String;
                     var substitution = new Substitution(sb.ToString(), full.ToString(), start, index - start + 1, fmt.Length == 0 ? null : fmt.ToString());
-                    substitution.EmptyString = isTiled;
+                    substitution.EmptyString = isTilde;
                     substitutions.Add(substitution);
                     sb.Length = full.Length = fmt.Length = plr.Length = 0;
-					isAt = isTiled = false;					
+					isAt = isTilde = false;					
                     break;
                 }
 				else
@@ -170,7 +170,7 @@ public class StringTemplate
 					if (chr == '@' && index == start+1)
 						isAt = true;
 					else if (chr == '~' && index == start+1)
-						isTiled = true;
+						isTilde = true;
 					else if (chr == ':')
 					{
 						state = isAt ? FSMState.Plural : FSMState.Format;
@@ -192,10 +192,10 @@ public class StringTemplate
 				{
 					state = FSMState.String;
                     var substitution = new Substitution(sb.ToString(), full.ToString(), start, index - start + 1, plural: ParsePlural(plr.ToString()));
-                    substitution.EmptyString = isTiled;
+                    substitution.EmptyString = isTilde;
                     substitutions.Add(substitution);
                     sb.Length = full.Length = fmt.Length = plr.Length = 0;
-					isAt = isTiled = false;					
+					isAt = isTilde = false;					
 					break;
 				}
 				else
@@ -210,10 +210,10 @@ public class StringTemplate
                 {
                     state = FSMState.String;
                     var substitution = new Substitution(sb.ToString(), full.ToString(), start, index - start + 1, fmt.Length == 0 ? null : fmt.ToString());
-                    substitution.EmptyString = isTiled;
+                    substitution.EmptyString = isTilde;
                     substitutions.Add(substitution);
                     sb.Length = full.Length = fmt.Length = 0;
-					isAt = isTiled = false;					
+					isAt = isTilde = false;					
                 	break;
 				}
                 else
@@ -230,8 +230,8 @@ public class StringTemplate
 		{
 			int startIndex = Math.Max(start - 5, 0);
 			startIndex = Math.Max(0, template.LastIndexOfAny(new char[] { ' ', ',', '{', '}' }, startIndex));
-			var count2 = Math.Min(start + 10, template.Length) - startIndex;
-			throw new ArgumentException("Token '}' expected from the " + start + " position near '" + template.Substring(startIndex, count2) + "'.",
+			var nearLength = Math.Min(start + 10, template.Length) - startIndex;
+			throw new ArgumentException("Token '}' expected from the " + start + " position near '" + template.Substring(startIndex, nearLength) + "'.",
 				"template");
 		}
 

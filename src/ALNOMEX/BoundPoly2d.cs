@@ -40,14 +40,14 @@ namespace ALNOMEX
 		/// </summary>
 		public static BoundPoly2dSet CopyFrom(BoundPoly2dSet source)
 		{
-			BoundPoly2dSet la = new BoundPoly2dSet();
+			BoundPoly2dSet copy = new BoundPoly2dSet();
 
 			for (int i = 0, limit = source.mBounds.Count; i < limit; i++)
 			{
-				la.mBounds.Add(BoundPoly2d.CopyFrom(source.mBounds[i]));
+				copy.mBounds.Add(BoundPoly2d.CopyFrom(source.mBounds[i]));
 			}
 
-			return la;
+			return copy;
 		}
 
 		/// <summary>

@@ -131,9 +131,9 @@ namespace UnityVKPluginNS
 
 				if ( GUILayout.Button( "try restore token", minHeightOption ) )
 				{
-					long savedC;
-					long.TryParse( PlayerPrefs.GetString( KEY_SAVED_TIME ), out savedC );
-					TimeSpan timeSpan = new TimeSpan( DateTime.Now.Ticks - savedC );
+					long savedTicks;
+					long.TryParse( PlayerPrefs.GetString( KEY_SAVED_TIME ), out savedTicks );
+					TimeSpan timeSpan = new TimeSpan( DateTime.Now.Ticks - savedTicks );
 					if ( timeSpan.TotalHours < 23 )
 					{
 						mToken = PlayerPrefs.GetString( KEY_TOKEN );

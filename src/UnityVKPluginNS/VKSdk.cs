@@ -248,12 +248,12 @@ namespace UnityVKPluginNS
 		private TCallback PickCallback<TCallback>( int requestID ) where TCallback : class
 		{
 			TCallback result = null;
-			object tempCollback;
+			object storedCallback;
 
 			RemoveRequest( requestID );
-			if ( mCallbacks.TryGetValue( requestID, out tempCollback ) )
+			if ( mCallbacks.TryGetValue( requestID, out storedCallback ) )
 			{
-				result = tempCollback as TCallback;
+				result = storedCallback as TCallback;
 				if ( result == null )
 					Debug.LogWarning( "[VKSdk] wrong type of callback: " + requestID );
 				mCallbacks.Remove( requestID );
