@@ -83,7 +83,7 @@ public static class Extension {
         if(_StoreRestorePool.Count > 0) {
             var index = _StoreRestorePool.Count - 1;
             var dict = _StoreRestorePool[index];
-            _StoreRestorePool.RemoveAt(_StoreRestorePool.Count - 1);
+            _StoreRestorePool.RemoveAt(index);
             return dict;
         }
         return new System.Collections.Generic.Dictionary<string, string>();

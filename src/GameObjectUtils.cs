@@ -76,17 +76,15 @@ public static class GameObjectUtils
 
 	public static GameObject AddChild(this GameObject parent, GameObject prefab, bool resetTransform = true, bool setLayerRecursive = false)
 	{
-		var go = Object.Instantiate(prefab) as GameObject;
-		var transform = go.transform;
-		AddTo(transform, parent, resetTransform, setLayerRecursive);
+		var go = Object.Instantiate(prefab);
+		AddTo(go.transform, parent, resetTransform, setLayerRecursive);
 		return go;
 	}
 	
 	public static T AddChild<T>(this GameObject parent, T prefab, bool resetTransform = true, bool setLayerRecursive = false) where T : Component
 	{
-		var go = Object.Instantiate(prefab) as T;
-		var transform = go.transform;
-		AddTo(transform, parent, resetTransform, setLayerRecursive);
+		var go = Object.Instantiate(prefab);
+		AddTo(go.transform, parent, resetTransform, setLayerRecursive);
 		return go;
 	}
 	

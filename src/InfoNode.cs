@@ -229,12 +229,12 @@ public class InfoNode : ISerializableInfoStorage
 
             if (null != node)
             {
-                writer.Write(((byte)DataType.InfoStorageNode));
+                writer.Write((byte)DataType.InfoStorageNode);
                 node.Store(writer);
                 continue;
             }
 
-            writer.Write(((byte)DataType.String));
+            writer.Write((byte)DataType.String);
             writer.Write((string)pair.Value);
         }
     }

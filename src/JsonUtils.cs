@@ -63,8 +63,7 @@ public static class JsonUtils
         var jsonStrings = new List<string>();
         foreach(var elem in arr)
         {
-            var str = elem.ToString();
-            jsonStrings.Add(str);
+            jsonStrings.Add(elem.ToString());
         }
         return MakeJsonArray(jsonStrings, quoteValues);
     }

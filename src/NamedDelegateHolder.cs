@@ -22,7 +22,7 @@ public class NamedDelegateHolder<T> : IClear
         if (_holder.TryGetValue(name, out summator))
         {
             if (null != summator)
-                function = (T)((object)Delegate.Combine((Delegate)((object)function), (Delegate)((object)summator)));
+                function = (T)(object)Delegate.Combine((Delegate)(object)function, (Delegate)(object)summator);
 
             _holder[name] = function;
             return;
@@ -37,7 +37,7 @@ public class NamedDelegateHolder<T> : IClear
         if (!_holder.TryGetValue(name, out summator))
             return false;
 
-        summator = (T)((object)Delegate.Remove((Delegate)((object)summator), (Delegate)((object)function)));
+        summator = (T)(object)Delegate.Remove((Delegate)(object)summator, (Delegate)(object)function);
         if (null == summator)
             _holder.Remove(name);
         else

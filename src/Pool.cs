@@ -53,7 +53,7 @@ public class Pool
 
     private GameObject instantiateObject()
     {
-        GameObject g = GameObject.Instantiate(_prototype) as GameObject;
+        GameObject g = GameObject.Instantiate(_prototype);
         g.transform.parent = _parent.transform;
         return g;
     }

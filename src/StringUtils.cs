@@ -166,15 +166,13 @@ public static class StringUtils
             var sb = new StringBuilder();
             foreach(var pair in queryParameters)
             {
-                var key = pair.Key;
-                var value = pair.Value;
                 if(sb.Length != 0)
                 {
                     sb.Append(pairSeparator);
                 }
-                sb.Append(key);
+                sb.Append(pair.Key);
                 sb.Append(keyValueSeparator);
-                sb.Append(value);
+                sb.Append(pair.Value);
             }
             return sb.ToString();
         }

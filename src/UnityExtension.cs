@@ -53,8 +53,7 @@ public static class UnityExtension
     }
     public static Guid ReadGuid(this BinaryReader Reader)
     {
-        Guid guid = new Guid(Reader.ReadBytes(16));
-        return guid;
+        return new Guid(Reader.ReadBytes(16));
     }
     static byte[] mFencePattern = new byte[8] { 1, 25, 231, 34, 13, 4, 0, 15 };
     public static void WriteFence(this BinaryWriter Writer)
@@ -105,13 +104,11 @@ public static class UnityExtension
     {
         // Arguments evaluate left to right, so x and y are read in the order WriteVector2 wrote
         // them.
-        Vector2 value = new Vector2(Reader.ReadSingle(), Reader.ReadSingle());
-        return value;
+        return new Vector2(Reader.ReadSingle(), Reader.ReadSingle());
     }
     public static Vector3 ReadVector3(this BinaryReader Reader)
     {
-        Vector3 value = new Vector3(Reader.ReadSingle(), Reader.ReadSingle(), Reader.ReadSingle());
-        return value;
+        return new Vector3(Reader.ReadSingle(), Reader.ReadSingle(), Reader.ReadSingle());
     }
     public static string ReadUTF8String(this BinaryReader Reader)
     {

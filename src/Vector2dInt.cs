@@ -67,10 +67,10 @@ public struct Vector2dInt {
     
     public static implicit operator Vector2(Vector2dInt v)
     {
-        return new Vector2((float)v.x, (float)v.y);
+        return new Vector2(v.x, v.y);
     }
     public static implicit operator Vector3(Vector2dInt v) {
-        return new Vector3((float)v.x, (float)v.y, 0);
+        return new Vector3(v.x, v.y, 0);
     }
     
     public override bool Equals(object obj)

@@ -15,10 +15,8 @@ public static class AqUtils
 
     public static string FormatInnerException(Exception e)
     {
-        var message = string.Format(
+        return string.Format(
             "-----------Inner exception-----------\n{0}\n-------End of inner exception--------", e);
-
-        return message;
     }
 
     public static Rect NormalizedRect(Rect rect)
@@ -42,8 +40,7 @@ public static class AqUtils
     {
         // Converts to UTC first, so a local or unspecified DateTime is shifted before the tick
         // difference is divided into seconds.
-        long unixTimestamp = ((dateTime.ToUniversalTime().Ticks - UnixZeroTimeUtc.Ticks) / TimeSpan.TicksPerSecond);
-        return (int)unixTimestamp;
+        return (int)((dateTime.ToUniversalTime().Ticks - UnixZeroTimeUtc.Ticks) / TimeSpan.TicksPerSecond);
     }
 
     public static float EaseOut(float A, float B, float Alpha, float Exp)

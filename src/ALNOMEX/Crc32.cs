@@ -30,7 +30,7 @@ public static class Crc32
             {
                 if ((temp & 1) == 1)
                 {
-                    temp = (uint)((temp >> 1) ^ poly);
+                    temp = (temp >> 1) ^ poly;
                 }
                 else
                 {
@@ -48,8 +48,8 @@ public static class Crc32
         uint crc = ~startCrc;
         for (int i = startIndex; i < startIndex + length; ++i)
         {
-            byte index = (byte)(((crc) & 0xff) ^ bytes[i]);
-            crc = (uint)((crc >> 8) ^ table[index]);
+            byte index = (byte)((crc & 0xff) ^ bytes[i]);
+            crc = (crc >> 8) ^ table[index];
         }
         return ~crc;
     }
@@ -57,8 +57,7 @@ public static class Crc32
     public static uint ComputeChecksum(string data)
     {
         byte[] bytes = Encoding.Unicode.GetBytes(data);
-        uint result = ComputeChecksum(bytes, 0, bytes.Length);
-        return result;
+        return ComputeChecksum(bytes, 0, bytes.Length);
     }
 
     public static byte[] ComputeChecksumBytes(string data)

@@ -167,14 +167,14 @@ namespace ALNOMEX
 
         private static void SetupLZMA(SevenZip.Compression.LZMA.Encoder e, int dataLen)
         {
-            var dictionary = Math.Min(0x8000, Math.Max(0x400, dataLen / (0x400) * (0x400)));
+            var dictionary = Math.Min(0x8000, Math.Max(0x400, dataLen / 0x400 * 0x400));
             var posStateBits = 2; // 0..4
             var numLiteralsContextBits = 3; // 0..8
             var numLiteralsPosBits = 0; // 0..4
             int algorithm = 2;
             var numFastBytes = (7 + 1) * 16; // 5..273
             var mf = "bt4";
-            var eos = (true);
+            var eos = true;
 
             CoderPropID[] propIDs = {
                 CoderPropID.DictionarySize, CoderPropID.PosStateBits,

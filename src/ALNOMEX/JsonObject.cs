@@ -140,7 +140,7 @@ namespace ALNOMEX
 				return Convert.ChangeType(from, toType);
 			}
 
-			if (toType.IsArray && fromType.IsGenericType && fromType.GetGenericTypeDefinition() == typeof(List<>).GetGenericTypeDefinition())
+			if (toType.IsArray && fromType.IsGenericType && fromType.GetGenericTypeDefinition() == typeof(List<>))
 			{
 				var arr = from as IList;
 				var elementType = toType.GetElementType();

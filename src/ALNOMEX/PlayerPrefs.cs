@@ -66,7 +66,7 @@ namespace ALNOMEX
 
         public static int GetInt(string key, int def = 0)
         {
-            var value = def;
+            int value;
             if (TryGetInt(key, out value))
                 return value;
             return def;
@@ -74,7 +74,7 @@ namespace ALNOMEX
 
         public static string GetString(string key, string def = null)
         {
-            var value = def;
+            string value;
             if (TryGetString(key, out value))
                 return value;
             return def;

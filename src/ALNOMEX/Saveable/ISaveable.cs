@@ -18,8 +18,8 @@ namespace ALNOMEX.Saveable
 
         public void Save( BinaryWriter writer )
         {
-            writer.Write( (int)headerSize );
-            writer.Write( (int)version );
+            writer.Write( headerSize );
+            writer.Write( version );
 
             // Write padding
             int padding = headerSize - 4 - 4;

@@ -62,8 +62,7 @@ namespace UnityVKPluginNS.Android
 			// false, so callers never get an exception from this property.
 			try
 			{
-				bool result = mJavaCommunicator.CallStatic<bool>(JAVA_METHOD_NAME_INSTALED_FROM_CATALOG);
-				return result;
+				return mJavaCommunicator.CallStatic<bool>(JAVA_METHOD_NAME_INSTALED_FROM_CATALOG);
 			}
 			catch(Exception ex)
 			{
