@@ -166,8 +166,8 @@ public static class Extension {
         return string.IsNullOrEmpty(text);
     }
 
-    public static bool IsNullOrEmpty<T>(this System.Collections.Generic.IList<T> text) {
-        return text == null || text.Count == 0;
+    public static bool IsNullOrEmpty<T>(this System.Collections.Generic.IList<T> list) {
+        return list == null || list.Count == 0;
     }
 
     public static void Fire(this CancelAction action) {

@@ -24,10 +24,10 @@ public static class GameObjectUtils
 		return sb.ToString();
 	}
 
-	public static string GetChildrenTrace(this Transform go, bool traceActivity = false)
+	public static string GetChildrenTrace(this Transform t, bool traceActivity = false)
 	{	
 		var sb = new StringBuilder();
-		traceChildren(go, 0, sb, traceActivity);
+		traceChildren(t, 0, sb, traceActivity);
 		return sb.ToString();
 	}
 	
@@ -52,10 +52,10 @@ public static class GameObjectUtils
 		ClearChildren(go.transform);
 	}
 	
-	public static void ClearChildren(Transform go)
+	public static void ClearChildren(Transform t)
 	{
 		var children = new List<GameObject>();
-		foreach(Transform child in go)
+		foreach(Transform child in t)
 		{
 			children.Add(child.gameObject);
 		}
@@ -66,9 +66,9 @@ public static class GameObjectUtils
 		}
 	}
 	
-	public static void SetChildrenActive(Transform go, bool value)
+	public static void SetChildrenActive(Transform t, bool value)
 	{
-		foreach(Transform child in go)
+		foreach(Transform child in t)
 		{
 			child.gameObject.SetActive(value);
 		}
@@ -83,9 +83,9 @@ public static class GameObjectUtils
 	
 	public static T AddChild<T>(this GameObject parent, T prefab, bool resetTransform = true, bool setLayerRecursive = false) where T : Component
 	{
-		var go = Object.Instantiate(prefab);
-		AddTo(go.transform, parent, resetTransform, setLayerRecursive);
-		return go;
+		var component = Object.Instantiate(prefab);
+		AddTo(component.transform, parent, resetTransform, setLayerRecursive);
+		return component;
 	}
 	
 	public static void AddTo(this Transform aTrans, GameObject aParent, bool aResetTransform, bool aSetLayerRecursive)
@@ -105,10 +105,10 @@ public static class GameObjectUtils
 			aTrans.gameObject.layer = aParent.layer;
 	}
 	
-	public static void SetLayerRecursively(Transform go, int layer)
+	public static void SetLayerRecursively(Transform t, int layer)
 	{
-		go.gameObject.layer = layer;
-		foreach(Transform child in go)
+		t.gameObject.layer = layer;
+		foreach(Transform child in t)
 		{
 			SetLayerRecursively(child, layer);
 		}
@@ -124,19 +124,19 @@ public static class GameObjectUtils
 		return null;
 	}
 
-	public static List<Transform> GetChildren(this Transform go)
+	public static List<Transform> GetChildren(this Transform t)
     {
         var res = new List<Transform>();
 
-        foreach(Transform child in go)
+        foreach(Transform child in t)
             res.Add(child);
 
         return res;
     }
 
-	public static T FindComponentInParents<T>(this Transform go) where T : Component
+	public static T FindComponentInParents<T>(this Transform t) where T : Component
     {
-        var parent = go.parent;
+        var parent = t.parent;
         if (parent == null)
             return null;
 
